@@ -393,7 +393,7 @@ namespace DockingSuite
 				return null;
 			}
 			DockPanel p = (DockPanel)Parent;
-			if(p.floatForm!=null && p.floatForm.Controls.Count==1)
+			if(p.floatForm!=null && p.Controls.Count==1)
 			{
 				throw new InvalidOperationException("Cannot pop a tab off an undocked window when that tab is the only one.");
 			}
@@ -403,14 +403,16 @@ namespace DockingSuite
 				return p;
 			}
 			DockLayoutInfo info = null;
-			info = ((DockHost)p.Parent).LayoutInfo;
+			info = p.layoutInfo;
 			Form parent = p.TopLevelControl as Form;
 			Font f = p.Font;
 			p.Parent.Focus();
 			p.Controls.Remove(this);
 			DockPanel newP = new DockPanel();
+			newP.layoutInfo = info;
 			newP.Controls.Add(this);
 			newP.floatForm = DockPanel.CreateFloatingForm(parent, info, newP, f, newP.FloatingWidth, newP.FloatingHeight);
+			info.FloatingPanels.Add(newP);
 			return newP;
 		}
 

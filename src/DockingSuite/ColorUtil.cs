@@ -6,6 +6,41 @@ namespace DockingSuite
 		{
 		}
 
+		/// <summary>
+		/// Converts a colour from hue, saturation and lightness, each in 0..1, to RGB.
+		/// </summary>
+		public static System.Drawing.Color HSL_to_RGB(HSL hsl)
+		{
+			double r = hsl.L, g = hsl.L, b = hsl.L;
+			if (hsl.S != 0)
+			{
+				double q = (hsl.L < 0.5) ? hsl.L * (1 + hsl.S) : hsl.L + hsl.S - hsl.L * hsl.S;
+				double p = 2 * hsl.L - q;
+				r = Hue_to_RGB(p, q, hsl.H + 1.0 / 3);
+				g = Hue_to_RGB(p, q, hsl.H);
+				b = Hue_to_RGB(p, q, hsl.H - 1.0 / 3);
+			}
+			return System.Drawing.Color.FromArgb((int)System.Math.Round(r * 255), (int)System.Math.Round(g * 255), (int)System.Math.Round(b * 255));
+		}
+
+		private static double Hue_to_RGB(double p, double q, double t)
+		{
+			t = (t < 0) ? t + 1 : (t > 1) ? t - 1 : t;
+			if (t < 1.0 / 6)
+			{
+				return p + (q - p) * 6 * t;
+			}
+			if (t < 0.5)
+			{
+				return q;
+			}
+			if (t < 2.0 / 3)
+			{
+				return p + (q - p) * (2.0 / 3 - t) * 6;
+			}
+			return p;
+		}
+
 		public class HSL
 		{
 			public HSL()

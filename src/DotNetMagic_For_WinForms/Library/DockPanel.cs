@@ -1223,7 +1223,7 @@ namespace DockingSuite
 					{
 						CancelEventArgs ce = new CancelEventArgs(false);
 
-                        if (layoutInfo.CloseBehavior == CloseAction.Normal && Controls.Count > 1 && SelectedTab != null)
+                        if (layoutInfo.CloseBehavior == DockLayoutInfo.PanelCloseBehavior.ActiveTabOnly && Controls.Count > 1 && SelectedTab != null)
 						{
 							DockControl dockControl = selectedTab;
 							dockControl.OnClosing(ce);
@@ -1492,4 +1492,51 @@ namespace DockingSuite
             }
 		}
     }
+
+	/// <summary>
+	/// The designer class for the DockPanel.
+	/// </summary>
+	internal class DockPanelDesigner : System.Windows.Forms.Design.ParentControlDesigner
+	{
+		private DockPanel dockPanel = null;
+		private DesignerVerb addControl = null;
+
+		public DockPanelDesigner()
+		{
+			addControl = new DesignerVerb("&Add Control", new EventHandler(this.OnAddControl));
+		}
+
+		public override void Initialize(IComponent component)
+		{
+			base.Initialize(component);
+			dockPanel = (DockPanel)this.Control;
+		}
+
+		public override DesignerVerbCollection Verbs
+		{
+			get
+			{
+				return new DesignerVerbCollection(new DesignerVerb[] { addControl });
+			}
+		}
+
+		/// <summary>
+		/// Lets the mouse reach the panel on its tab strip, so that its tabs can be selected and reordered.
+		/// </summary>
+		protected override bool GetHitTest(Point point)
+		{
+			return dockPanel.PointToClient(point).Y >= dockPanel.ClientRectangle.Height - 21;
+		}
+
+		private void OnAddControl(object sender, EventArgs e)
+		{
+			IDesignerHost host = (IDesignerHost)GetService(typeof(IDesignerHost));
+			DesignerTransaction trans = host.CreateTransaction("Add Docked Control");
+
+			DockControl control = (DockControl)host.CreateComponent(typeof(DockControl));
+			dockPanel.Controls.Add(control);
+
+			trans.Commit();
+		}
+	}
 }
