@@ -39,7 +39,6 @@ namespace DockingSuite
 				SetSize( desiredSize );
 
 			int autoHide = showAutoHideBar ? DockPanel.AUTOHIDETABSIZE : 0;
-			int length;
 
 			switch( Dock )
 			{
@@ -61,11 +60,7 @@ namespace DockingSuite
 					break;
 			}
 
-			if( IsVertical() )
-				length = ClientRectangle.Height;
-			else
-				length = ClientRectangle.Width;
-
+			int length = IsVertical() ? ClientRectangle.Height : ClientRectangle.Width;
 			int offset = 0;
 
 			for( int i = 0; i < Controls.Count; i++ )
@@ -141,6 +136,7 @@ namespace DockingSuite
 		{
 			private Point start;
 			private DockHost host;
+			private int startSize;
 			private int size;
 			private Rectangle bar = Rectangle.Empty;
 
@@ -148,7 +144,7 @@ namespace DockingSuite
 			{
 				this.start = start;
 				this.host = host;
-				size = host.IsVertical() ? host.Width : host.Height;
+				startSize = size = host.IsVertical() ? host.Width : host.Height;
 			}
 
 			public void MouseMove( Point pt )
@@ -176,7 +172,7 @@ namespace DockingSuite
 						break;
 				}
 
-				size = Math.Min( Math.Max( ( host.IsVertical() ? host.Width : host.Height ) + moved, DOCKTOLERANCE ), host.MaximumSize );
+				size = Math.Min( Math.Max( startSize + moved, DOCKTOLERANCE ), host.MaximumSize );
 
 				Rectangle edge;
 
