@@ -271,6 +271,14 @@ namespace DockingSuite
 			}
 		}
 
+		/// <summary>
+		/// Makes this control's window anew, inside its parent's window.
+		/// </summary>
+		internal void RecreateWindow()
+		{
+			RecreateHandle();
+		}
+
 		internal DockPanel lastPanel = null;
 
 		/// <summary>

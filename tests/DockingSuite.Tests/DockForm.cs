@@ -83,6 +83,14 @@ namespace DockingSuite.Tests
 			Application.DoEvents();
 		}
 
+		/// <summary>
+		/// Whether the tab's window is on the screen where its panel places it (Mono can leave it behind).
+		/// </summary>
+		public static bool ShownInPanel(DockControl tab)
+		{
+			return tab.PointToScreen(Point.Empty) == tab.Parent.PointToScreen(tab.Location);
+		}
+
 		public static Point Centre(Rectangle r)
 		{
 			return new Point(r.X + r.Width / 2, r.Y + r.Height / 2);

@@ -61,6 +61,7 @@ namespace DockingSuite.Tests
 				DockPanel floating = (DockPanel)c.Parent;
 				Assert.Contains(floating, f.Floating);
 				Assert.True(floating.Parent is Form);
+				Assert.True(DockForm.ShownInPanel(c));
 
 				// onto the caption of a floating panel, but not of a hidden one
 				floating.Parent.Hide();

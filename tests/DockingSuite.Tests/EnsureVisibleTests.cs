@@ -25,6 +25,7 @@ namespace DockingSuite.Tests
 				c.Close();
 				c.EnsureVisible(f.Right);
 				Assert.Same(f.Right, c.Parent.Parent);
+				Assert.True(DockForm.ShownInPanel(c));
 
 				// a hidden floating window is shown again
 				DockPanel floating = c.Pop();

@@ -35,6 +35,13 @@ namespace DockingSuite.Tests
 				Assert.Equal(1, f.Left.Controls.IndexOf(panel));
 				Assert.DoesNotContain(panel, f.Floating);
 				Assert.True(window.IsDisposed);
+
+				// alone in its host, it fills the host on the screen
+				DockPanel output = f.AddPanel(f.Bottom, "Output");
+				DoubleClickCaption(output);
+				DoubleClickCaption(output);
+				Assert.Same(f.Bottom, output.Parent);
+				Assert.Equal(output.Size, output.ClientSize);
 			}
 		}
 
@@ -50,6 +57,7 @@ namespace DockingSuite.Tests
 				DockPanel floating = b.Pop();
 				Assert.Same(floating, b.Parent);
 				Assert.Contains(floating, f.Floating);
+				Assert.True(DockForm.ShownInPanel(b));
 				Assert.Equal(2, panel.Controls.Count);
 
 				// a tab popped off a floating panel gets a window of its own, at its floating size

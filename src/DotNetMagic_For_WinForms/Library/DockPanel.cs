@@ -530,6 +530,8 @@ namespace DockingSuite
 			layoutInfo.FloatingPanels.Remove(this);
 			floatForm.Controls.Remove(this);
 			Dock = DockStyle.None;
+			// Mono gives back the bounds from before the panel was docked without moving its window: let the host's layout move it
+			Bounds = Rectangle.Empty;
 			floatForm.closing = true;
 			floatForm.Close();
 			floatForm = null;
@@ -1424,6 +1426,20 @@ namespace DockingSuite
 				{
 					dockingManager.Target.Panel.Controls.Add(dock);
 					dockingManager.Target.Panel.SelectedTab = dock;
+				}
+			}
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+
+			// Mono leaves the window of a tab added before this panel had its own outside the panel: make it anew in here
+			foreach (DockControl dockControl in Controls)
+			{
+				if (dockControl.IsHandleCreated)
+				{
+					dockControl.RecreateWindow();
 				}
 			}
 		}
