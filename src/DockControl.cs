@@ -497,6 +497,7 @@ namespace DockingSuite
 		/// </summary>
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
 		{
+			base.OnPaint(e);
 			if(DesignMode)
 			{
 				Pen p=new Pen(SystemColors.ControlDark, 1.0f);
@@ -551,7 +552,7 @@ namespace DockingSuite
 				{
 					if(c==dockControl)
 					{
-						break;
+						return;
 					}
 				}
 				dockControl.AreWeSelected = false;

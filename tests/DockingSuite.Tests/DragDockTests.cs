@@ -71,6 +71,14 @@ namespace DockingSuite.Tests
 				DockForm.Drag((DockPanel)d.Parent, Caption, floating, Caption);
 				Assert.Same(floating, d.Parent);
 				Assert.Single(panel.Controls);
+
+				// dropped above a panel: a new panel there, as high as the tab floats
+				DockPanel bottom = f.AddPanel(f.Bottom, "E", "F");
+				DockControl tab = DockForm.Tab(bottom, 1);
+				tab.FloatingHeight = 150;
+				DockForm.Drag(bottom, DockForm.Centre(tab.TabBounds), target, new Point(100, 40));
+				Assert.Equal(0, f.Right.Controls.IndexOf(tab.Parent));
+				Assert.Equal(150, tab.Parent.Height);
 			}
 		}
 

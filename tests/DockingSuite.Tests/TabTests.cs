@@ -38,6 +38,14 @@ namespace DockingSuite.Tests
 				Assert.True(one.TabBounds.Width > width);
 				one.TabImage = new Bitmap(16, 16);
 				Assert.True(one.TabBounds.Width > width + 16);
+
+				// a tab dragged out past the left of the strip is not reordered on its way
+				DockPanel right = f.AddPanel(f.Right, "A", "B", "C");
+				DockControl c = DockForm.Tab(right, 2);
+				DockForm.Mouse(right, "OnMouseDown", DockForm.Centre(c.TabBounds));
+				DockForm.Mouse(right, "OnMouseMove", new Point(-30, c.TabBounds.Y + 5));
+				Assert.Equal(2, right.Controls.IndexOf(c));
+				DockForm.Mouse(right, "OnMouseUp", new Point(-30, c.TabBounds.Y + 5));
 			}
 		}
 	}

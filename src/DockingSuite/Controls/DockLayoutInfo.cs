@@ -163,9 +163,13 @@ namespace DockingSuite
 
 				xmlReader.Close();
 			}
-			catch
+			catch (Exception e)
 			{
-				throw new InvalidOperationException("XML string failed to load.");
+				LeftDock.ignoreLayoutChanges = false;
+				RightDock.ignoreLayoutChanges = false;
+				TopDock.ignoreLayoutChanges = false;
+				BottomDock.ignoreLayoutChanges = false;
+				throw new InvalidOperationException("XML string failed to load.", e);
 			}
 
 			LeftDock.ignoreLayoutChanges = false;

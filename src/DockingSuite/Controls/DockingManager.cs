@@ -11,6 +11,7 @@ namespace DockingSuite
 	{
 		private const int WM_KEYDOWN = 0x100;
 		private const int WM_KEYUP = 0x101;
+		private const int WM_SYSKEYDOWN = 0x104;
 		private const int WM_PAINT = 0xF;
 
 		private DockHost source = null;
@@ -329,7 +330,7 @@ namespace DockingSuite
 			}
 			
 			// If a key has gone down, then we should abort drag and drop operation...
-			if (m.Msg >= WM_KEYDOWN && m.Msg <= 0x108)
+			if (m.Msg == WM_KEYDOWN || m.Msg == WM_SYSKEYDOWN)
 			{
 				Commit();
 				cancelled = true;

@@ -307,7 +307,7 @@ namespace DockingSuite
 
 						if (totalWidthNeeded > ClientRectangle.Width)
 						{
-							if (bounds.Width > (((ClientRectangle.Width - (3 * 3))/ Controls.Count)-2))
+							if (bounds.Width > (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2))
 							{
 								bounds.Width = (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2);
 							}
@@ -674,6 +674,7 @@ namespace DockingSuite
 				bounds = new Rectangle(0, ClientRectangle.Height - 21, ClientRectangle.Width, 21);
 
 				brush = new SolidBrush(GetTabColour());
+				brush.Dispose();
 				if (layoutInfo.Colors.UseCustomTabStripBackColor == true)
 				{
 					brush = new SolidBrush(layoutInfo.Colors.TabStripBackColor);
@@ -1161,8 +1162,8 @@ namespace DockingSuite
 							tabArea.Width = tabArea.Width / 2;
 							if (i > 0)
 							{
-								tabArea.X -= Controls[i - 1].Width/2;
-								tabArea.Width += Controls[i - 1].Width/2;
+								tabArea.X -= ((DockControl)Controls[i - 1]).TabBounds.Width/2;
+								tabArea.Width += ((DockControl)Controls[i - 1]).TabBounds.Width/2;
 							}
 						}
 						else
@@ -1417,7 +1418,7 @@ namespace DockingSuite
 				if (dockingManager.Target.Panel == null)
 				{
 					dockingManager.Target.Host.SuspendLayout();
-					dockingManager.Target.Host.PrepareForPanel(this);
+					dockingManager.Target.Host.PrepareForPanel(newPanel);
 					dockingManager.Target.Host.Controls.Add(newPanel);
 					dockingManager.Target.Host.Controls.SetChildIndex(newPanel, dockingManager.Target.Offset);
 					dockingManager.Target.Host.ResumeLayout();

@@ -266,8 +266,13 @@ namespace DockingSuite
 				else
 					maximumSize = value;
 
-				if( Width > maximumSize )
-					Width = maximumSize;
+				if( IsVertical() )
+				{
+					if( Width > maximumSize )
+						Width = maximumSize;
+				}
+				else if( Height > maximumSize )
+					Height = maximumSize;
 			}
 		}
 
@@ -336,7 +341,7 @@ namespace DockingSuite
 			}
 		}
 
-		[DefaultValue( DockStyle.None)]
+		[DefaultValue( DockStyle.Right)]
 		public override DockStyle Dock
 		{
 			get
