@@ -165,17 +165,15 @@ namespace DockingSuite
 			}
 			catch (Exception e)
 			{
+				throw new InvalidOperationException("XML string failed to load.", e);
+			}
+			finally
+			{
 				LeftDock.ignoreLayoutChanges = false;
 				RightDock.ignoreLayoutChanges = false;
 				TopDock.ignoreLayoutChanges = false;
 				BottomDock.ignoreLayoutChanges = false;
-				throw new InvalidOperationException("XML string failed to load.", e);
 			}
-
-			LeftDock.ignoreLayoutChanges = false;
-			RightDock.ignoreLayoutChanges = false;
-			TopDock.ignoreLayoutChanges = false;
-			BottomDock.ignoreLayoutChanges = false;
 
 			LeftDock.SpreadLayout();
 			RightDock.SpreadLayout();
