@@ -221,7 +221,7 @@ namespace DockingSuite
 					p.CalculateLayout();
 					if(p.SelectedTab == this)
 					{
-						p.Invalidate(new Rectangle(0,0,p.ClientRectangle.Width, 20));
+						p.Invalidate(new Rectangle(0,0,p.ClientRectangle.Width, DockPanel.CAPTIONHEIGHT));
 						if(p.floatForm!=null)
 						{
 							p.floatForm.Text = value;

@@ -558,7 +558,7 @@ namespace DockingSuite
 					else
 						offset += rect.Right;
 
-					offset += 12;
+					offset += DockPanel.AUTOHIDETABGAP;
 				}
 			}
 
@@ -607,15 +607,15 @@ namespace DockingSuite
                         // now for the text
                         if (Dock == DockStyle.Right || Dock == DockStyle.Left)
                         {
-                            rect.Y += 22;
-                            rect.Height -= 22;
+                            rect.Y += DockPanel.AUTOHIDETABSIZE;
+                            rect.Height -= DockPanel.AUTOHIDETABSIZE;
                             g.DrawString(ctl.Text, Font,
                                 SystemBrushes.ControlDarkDark, rect, DockingSuite.SharedDrawing.verticalTabStringFormat);
                         }
                         else
                         {
-                            rect.X += 22;
-                            rect.Width -= 22;
+                            rect.X += DockPanel.AUTOHIDETABSIZE;
+                            rect.Width -= DockPanel.AUTOHIDETABSIZE;
                             g.DrawString(ctl.Text, Font,
                                 SystemBrushes.ControlDarkDark, rect, DockingSuite.SharedDrawing.horizontalTabStringFormat);
                         }
@@ -628,7 +628,7 @@ namespace DockingSuite
 					else
 						offset += rect.Right;
 
-					offset += 3 + 9;
+					offset += DockPanel.AUTOHIDETABGAP;
 				}
 			}
 		}
@@ -823,9 +823,9 @@ namespace DockingSuite
 			if( collapsed )
 			{
 				if( IsVertical() )
-					Width = 22;
+					Width = DockPanel.AUTOHIDETABSIZE;
 				else
-                    Height = 22;
+                    Height = DockPanel.AUTOHIDETABSIZE;
 			}
 			else
 			{

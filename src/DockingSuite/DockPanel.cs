@@ -433,7 +433,7 @@ namespace DockingSuite
 		{
 			Rectangle returnval = panel.ClientRectangle;
 			returnval.X = returnval.Right - DockPanel.CAPTIONHEIGHT;
-			returnval.Width = 20 - 1;
+			returnval.Width = CAPTIONHEIGHT - 1;
 			returnval.Y = returnval.Y + ((CAPTIONHEIGHT / 2) - 7) + 1;
 			returnval.Height = 15;
 			return returnval;

@@ -147,7 +147,7 @@ namespace DockingSuite
 		private static Font glyphFont = null;
 
 		public static void DrawCaption(Graphics g, DockPanel panel, bool pressed, bool hasFocus, bool drawAutoHide) {
-			Rectangle rect = new Rectangle(0, 0, panel.ClientRectangle.Width, 20);
+			Rectangle rect = new Rectangle(0, 0, panel.ClientRectangle.Width, DockPanel.CAPTIONHEIGHT);
 			rect.Y += 1;
 			rect.Height -= 3;
 

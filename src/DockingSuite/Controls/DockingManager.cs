@@ -43,7 +43,7 @@ namespace DockingSuite
 
 			if (source != null)
 			{
-				sourceCaptionBounds = RectangleToScreen(panel, new Rectangle(0, 0, panel.ClientRectangle.Width, 20));
+				sourceCaptionBounds = RectangleToScreen(panel, new Rectangle(0, 0, panel.ClientRectangle.Width, DockPanel.CAPTIONHEIGHT));
 			}
 
 			layoutInfo.RaiseDockStart();
@@ -152,7 +152,7 @@ namespace DockingSuite
 						break;
 				}
 
-				targetRectangle.Inflate(20, 20);
+				targetRectangle.Inflate(DockHost.DOCKTOLERANCE, DockHost.DOCKTOLERANCE);
 
 				if (targetRectangle.Contains(mousePosition))
 				{
@@ -262,7 +262,7 @@ namespace DockingSuite
 
 			Point clientPoint = panel.PointToClient(mousePosition);
 
-			if (clientPoint.Y <= 20) // docking onto the panel's caption area
+			if (clientPoint.Y <= DockPanel.CAPTIONHEIGHT) // docking onto the panel's caption area
 			{
 				DockTarget target = new DockTarget();
 				target.Panel = panel;
