@@ -340,10 +340,10 @@ namespace DockingSuite
 					}
 				}
 			}
-			if(((DockPanel)Parent).floatForm != null)
+			if(p.floatForm != null)
 			{
-				((DockPanel)Parent).floatForm.Show();
-				((DockPanel)Parent).SelectedTab = this;
+				p.floatForm.Show();
+				p.SelectedTab = this;
 			}
 			else
 			{
@@ -410,8 +410,7 @@ namespace DockingSuite
 				p.Pop();
 				return p;
 			}
-			DockLayoutInfo info = null;
-			info = p.layoutInfo;
+			DockLayoutInfo info = p.layoutInfo;
 			Form parent = p.TopLevelControl as Form;
 			Font f = p.Font;
 			p.Parent.Focus();

@@ -109,11 +109,11 @@ namespace DockingSuite
 				{
 					if (SelectedTab == null)
 					{
-						((FloatForm)Parent).Text = "Empty Panel";
+						Parent.Text = "Empty Panel";
 					}
 					else
 					{
-						((FloatForm)Parent).Text = SelectedTab.Text;
+						Parent.Text = SelectedTab.Text;
 					}
 				}
 
@@ -912,52 +912,47 @@ namespace DockingSuite
 			}
 			else
 			{
-				{
-					int x = 0;
-					int y = 0;
-					Rectangle captionBounds = ClientRectangle;
-					captionBounds.X = x;
-					captionBounds.Y = y;
-					captionBounds.Width = captionBounds.Width;
-					captionBounds.Height = CAPTIONHEIGHT;
+				Rectangle captionBounds = ClientRectangle;
+				captionBounds.X = 0;
+				captionBounds.Y = 0;
+				captionBounds.Height = CAPTIONHEIGHT;
 
-					if (captionBounds.Contains(e.X, e.Y))
+				if (captionBounds.Contains(e.X, e.Y))
+				{
+					if (!AutoHide)
 					{
-						if (!AutoHide)
+						if (dockingManager != null)
+						{
+							dockingManager.Commit();
+						}
+						dockingManager = new DockingManager(this.Parent as DockHost, this, layoutInfo, this.FloatingWidth, this.FloatingHeight);
+					}
+				}
+				else
+				{
+					DockControl dock = GetControlAt(e.X, e.Y);
+					if (dock != null)
+					{
+						draggingTab = true;
+						if (DesignMode)
+						{
+							ISelectionService iss = (ISelectionService)GetService(typeof(ISelectionService));
+							iss.SetSelectedComponents(new object[] { dock });
+						}
+						else
 						{
 							if (dockingManager != null)
 							{
 								dockingManager.Commit();
 							}
-							dockingManager = new DockingManager(this.Parent as DockHost, this, layoutInfo, this.FloatingWidth, this.FloatingHeight);
+							dockingManager = new DockingManager(null, this, layoutInfo, this.FloatingWidth, this.FloatingHeight);
 						}
-					}
-					else
-					{
-						DockControl dock = GetControlAt(e.X, e.Y);
-						if (dock != null)
+						if (SelectedTab == dock)
 						{
-							draggingTab = true;
-							if (DesignMode)
-							{
-								ISelectionService iss = (ISelectionService)GetService(typeof(ISelectionService));
-								iss.SetSelectedComponents(new object[] { dock });
-							}
-							else
-							{
-								if (dockingManager != null)
-								{
-									dockingManager.Commit();
-								}
-								dockingManager = new DockingManager(null, this, layoutInfo, this.FloatingWidth, this.FloatingHeight);
-							}
-							if (SelectedTab == dock)
-							{
-								return;
-							}
-							SelectedTab = dock;
-							FocusSelectedTab();
+							return;
 						}
+						SelectedTab = dock;
+						FocusSelectedTab();
 					}
 				}
 			}
@@ -1485,12 +1480,9 @@ namespace DockingSuite
             {
                 if (!AutoHide)
                 {
-                    int captionTop = 0;
-                    int captionLeft = 0;
                     Rectangle captionBounds = ClientRectangle;
-                    captionBounds.X = captionLeft;
-                    captionBounds.Y = captionTop;
-                    captionBounds.Width = captionBounds.Width;
+                    captionBounds.X = 0;
+                    captionBounds.Y = 0;
                     captionBounds.Height = DockPanel.CAPTIONHEIGHT;
 
                     if (captionBounds.Contains(PointToClient(Cursor.Position)))
