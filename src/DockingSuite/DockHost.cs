@@ -1011,13 +1011,10 @@ namespace DockingSuite
 		{
 			if( host.layoutInfo != this.layoutInfo )
 			{
-				{
-					foreach( DockControl ctl in layoutInfo.Controls )
-						if( !host.LayoutInfo.Controls.Contains( ctl ) )
-							host.LayoutInfo.Controls.Add( ctl );
-				}
+				foreach( DockControl ctl in layoutInfo.Controls )
+					if( !host.LayoutInfo.Controls.Contains( ctl ) )
+						host.LayoutInfo.Controls.Add( ctl );
 
-				
 				layoutInfo.Controls.Clear();
 
 				layoutInfo = host.layoutInfo;

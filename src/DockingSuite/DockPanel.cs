@@ -268,57 +268,44 @@ namespace DockingSuite
 		private void CalculateNormalTabBounds(Graphics g)
 		{
 			// Get the *total* width of the tabs
-			int totalWidthNeeded;
+			int totalWidthNeeded = 0;
+			foreach (DockControl dock in Controls)
 			{
-				totalWidthNeeded = 0;
-				foreach (DockControl dock in Controls)
+				totalWidthNeeded += (int)Math.Ceiling(g.MeasureString(dock.Text, Font, 999, tabStringFormat).Width);
+				if (dock.TabImage != null)
 				{
-					totalWidthNeeded += (int)Math.Ceiling(g.MeasureString(dock.Text, Font, 999, tabStringFormat).Width);
-					if (dock.TabImage != null)
-					{
-						totalWidthNeeded += dock.TabImage.Width + 2;
-					}
-
-					totalWidthNeeded += (3 * 2); /* Left + right borders */
-					totalWidthNeeded += 2; /* Spacing between next tab */
+					totalWidthNeeded += dock.TabImage.Width + 2;
 				}
+
+				totalWidthNeeded += (3 * 2); /* Left + right borders */
+				totalWidthNeeded += 2; /* Spacing between next tab */
 			}
 
-
 			int position = 3;
-			{
-				Rectangle bounds;
-				DockControl dock;
+			for(int i = 0; i < Controls.Count; i++)
+			{	
+				DockControl dock = (DockControl)Controls[i];
 
+				Rectangle bounds = new Rectangle(position, ClientRectangle.Height - 21, 3 * 2, CAPTIONHEIGHT);
+
+				if (dock.TabImage != null)
 				{
-					int i;
-					for(i = 0; i < Controls.Count; i++)
-					{	
-						dock = (DockControl)Controls[i];
+					bounds.Width += dock.TabImage.Width + 3;
+				}
+			
+				bounds.Width += (int)Math.Ceiling(g.MeasureString(dock.Text, Font, 999, tabStringFormat).Width);
 
-						bounds = new Rectangle(position, ClientRectangle.Height - 21, 3 * 2, CAPTIONHEIGHT);
-
-						if (dock.TabImage != null)
-						{
-							bounds.Width += dock.TabImage.Width + 3;
-						}
-					
-						bounds.Width += (int)Math.Ceiling(g.MeasureString(dock.Text, Font, 999, tabStringFormat).Width);
-
-						if (totalWidthNeeded > ClientRectangle.Width)
-						{
-							if (bounds.Width > (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2))
-							{
-								bounds.Width = (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2);
-							}
-						}
-						dock.TabBounds = bounds;
-
-						position += bounds.Width + 2;
+				if (totalWidthNeeded > ClientRectangle.Width)
+				{
+					if (bounds.Width > (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2))
+					{
+						bounds.Width = (((ClientRectangle.Width - (3 * 2))/ Controls.Count)-2);
 					}
+				}
+				dock.TabBounds = bounds;
 
-
-				}}
+				position += bounds.Width + 2;
+			}
 		}
 
 		protected override void OnLayout(LayoutEventArgs levent)
@@ -1117,67 +1104,59 @@ namespace DockingSuite
 			{
 				return -1;
 			}
-			{
-				DockControl dock;
 
-				int i = 0;
-				for(i = 0; i < Controls.Count; i++)
-				{	
-					dock = (DockControl)Controls[i];
+			for(int i = 0; i < Controls.Count; i++)
+			{	
+				DockControl dock = (DockControl)Controls[i];
 
-					tabArea = dock.TabBounds;
-					// If we're the first item #0, then we expand our width to cover all the extra
-					// stuff up to #0.Left (Because the grab bar, etc is included in our width).
-					if (i == 0)
-					{
-						tabArea.Width += tabArea.X;
-						tabArea.X = 0;
-					}
-					if (mousePosition.X < tabArea.Left + tabArea.Width / 2)
-					{
-						return i;
-					}
+				tabArea = dock.TabBounds;
+				// If we're the first item #0, then we expand our width to cover all the extra
+				// stuff up to #0.Left (Because the grab bar, etc is included in our width).
+				if (i == 0)
+				{
+					tabArea.Width += tabArea.X;
+					tabArea.X = 0;
 				}
-
+				if (mousePosition.X < tabArea.Left + tabArea.Width / 2)
+				{
+					return i;
+				}
 			}
 			return Controls.Count;
 		}
 
 		private int GetPotentialInternalTabPosition(Point mousePosition)
 		{
+			for(int i = 0; i < Controls.Count; i++)
 			{
-				int i;
-				for(i = 0; i < Controls.Count; i++)
+				if (Controls[i] != SelectedTab)
 				{
-					if (Controls[i] != SelectedTab)
+					Rectangle tabArea = ((DockControl)Controls[i]).TabBounds;
+					if (i < Controls.IndexOf(SelectedTab))
 					{
-						Rectangle tabArea = ((DockControl)Controls[i]).TabBounds;
-						if (i < Controls.IndexOf(SelectedTab))
+						tabArea.Width = tabArea.Width / 2;
+						if (i > 0)
+						{
+							tabArea.X -= ((DockControl)Controls[i - 1]).TabBounds.Width/2;
+							tabArea.Width += ((DockControl)Controls[i - 1]).TabBounds.Width/2;
+						}
+					}
+					else
+					{
+						tabArea.X += tabArea.Width / 2;
+						if (i < Controls.Count - 1)
 						{
 							tabArea.Width = tabArea.Width / 2;
-							if (i > 0)
-							{
-								tabArea.X -= ((DockControl)Controls[i - 1]).TabBounds.Width/2;
-								tabArea.Width += ((DockControl)Controls[i - 1]).TabBounds.Width/2;
-							}
 						}
 						else
 						{
-							tabArea.X += tabArea.Width / 2;
-							if (i < Controls.Count - 1)
-							{
-								tabArea.Width = tabArea.Width / 2;
-							}
-							else
-							{
-								tabArea.Width = ClientRectangle.Width - tabArea.X;
-							}
+							tabArea.Width = ClientRectangle.Width - tabArea.X;
 						}
+					}
 
-						if (tabArea.Contains(mousePosition))
-						{
-							return i;
-						}
+					if (tabArea.Contains(mousePosition))
+					{
+						return i;
 					}
 				}
 			}
