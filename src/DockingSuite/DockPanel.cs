@@ -777,8 +777,8 @@ namespace DockingSuite
 		{
 			foreach (DockControl dock in Controls)
 			{
-				Rectangle p = dock.TabBounds;
-				if (p.Contains(x, y))
+				Rectangle tabBounds = dock.TabBounds;
+				if (tabBounds.Contains(x, y))
 				{
 					return dock;
 				}

@@ -126,29 +126,29 @@ namespace DockingSuite
 			if (host.Controls.Count == 0)
 			{
 				Rectangle targetRectangle;
-				Point bl;
+				Point corner;
 
 				switch (host.Dock)
 				{
 					case DockStyle.Left:
-						bl = host.PointToScreen(new Point(0, 0));
-						targetRectangle = new Rectangle(bl.X, bl.Y, 0, host.ClientRectangle.Height);
+						corner = host.PointToScreen(new Point(0, 0));
+						targetRectangle = new Rectangle(corner.X, corner.Y, 0, host.ClientRectangle.Height);
 						break;
 
 					case DockStyle.Top:
-						bl = host.PointToScreen(new Point(0, 0));
-						targetRectangle = new Rectangle(bl.X, bl.Y, host.ClientRectangle.Width, 0);
+						corner = host.PointToScreen(new Point(0, 0));
+						targetRectangle = new Rectangle(corner.X, corner.Y, host.ClientRectangle.Width, 0);
 						break;
 
 					case DockStyle.Right:
-						bl = host.PointToScreen(new Point(host.ClientRectangle.Width, 0));
-						targetRectangle = new Rectangle(bl.X, bl.Y, 0, host.ClientRectangle.Height);
+						corner = host.PointToScreen(new Point(host.ClientRectangle.Width, 0));
+						targetRectangle = new Rectangle(corner.X, corner.Y, 0, host.ClientRectangle.Height);
 						break;
 
 					default:
 					case DockStyle.Bottom:
-						bl = host.PointToScreen(new Point(0, host.ClientRectangle.Height));
-						targetRectangle = new Rectangle(bl.X, bl.Y, host.ClientRectangle.Width, 0);
+						corner = host.PointToScreen(new Point(0, host.ClientRectangle.Height));
+						targetRectangle = new Rectangle(corner.X, corner.Y, host.ClientRectangle.Width, 0);
 						break;
 				}
 
