@@ -555,7 +555,7 @@ namespace DockingSuite
 					}
 				}
 				dockControl.AreWeSelected = false;
-				((DockPanel)dockControl.Parent).Invalidate();
+				dockControl.Parent.Invalidate();
 			}
 			else
 			{
@@ -564,7 +564,7 @@ namespace DockingSuite
 					if(c==dockControl)
 					{
 						dockControl.AreWeSelected = true;
-						((DockPanel)dockControl.Parent).Invalidate();
+						dockControl.Parent.Invalidate();
 						break;
 					}
 				}
