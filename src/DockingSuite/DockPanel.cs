@@ -660,8 +660,6 @@ namespace DockingSuite
 				// Fill background
 				bounds = new Rectangle(0, ClientRectangle.Height - 21, ClientRectangle.Width, 21);
 
-				brush = new SolidBrush(GetTabColour());
-				brush.Dispose();
 				if (layoutInfo.Colors.UseCustomTabStripBackColor == true)
 				{
 					brush = new SolidBrush(layoutInfo.Colors.TabStripBackColor);
